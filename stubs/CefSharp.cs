@@ -643,6 +643,8 @@ namespace CefSharp.WinForms
                         {
                             popup = new ChromiumHostControl();
                             LifeSpanHandler.OnPopupCreated(popup, popupUrl);
+                            Form window = popup.FindForm();
+                            Cef.Log("popup created, window " + (window != null && window.Visible ? "'" + window.Text + "' open" : "none"));
                         }
                         break;
                     case "popup-close":

@@ -93,6 +93,36 @@ namespace CefSharp.Tests
             return null;
         }
 
+        /// <summary>
+        /// Places the window before the start, as window.ini in the user data folder.
+        /// </summary>
+        public ProgramRun Place(params string[] placement)
+        {
+            File.WriteAllLines(Path.Combine(Directory.CreateDirectory(WindowIniFolder).FullName, "window.ini"), placement);
+            return this;
+        }
+
+        public string WindowIniFolder
+        {
+            get { return Path.Combine(Data, "VELRONIX software", "WebBrowser"); }
+        }
+
+        /// <summary>
+        /// Runs xdotool on the test display, as a user clicks and types.
+        /// </summary>
+        public static string Xdotool(string arguments)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("xdotool", arguments);
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            using (Process xdotool = Process.Start(info))
+            {
+                string result = xdotool.StandardOutput.ReadToEnd().Trim();
+                xdotool.WaitForExit();
+                return result;
+            }
+        }
+
         public bool WaitForExit(int seconds = 30)
         {
             return process.WaitForExit(seconds * 1000);
