@@ -13,9 +13,10 @@ namespace CefSharp.Tests
     /// </summary>
     internal sealed class ProgramRun : IDisposable
     {
-        public static readonly string Exe = Path.GetFullPath(Path.Combine(
-            AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "src", "bin",
-            new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Name, "net48", "FSXWebBrowser.exe"));
+        public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", ".."));
+
+        public static readonly string Exe = Path.Combine(
+            Root, "src", "bin", new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Name, "net48", "FSXWebBrowser.exe");
 
         public readonly string Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "fsx-" + Guid.NewGuid().ToString("N"))).FullName;
         public readonly string Ini;

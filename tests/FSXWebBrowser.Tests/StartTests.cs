@@ -1,4 +1,7 @@
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using Xunit;
 
 namespace CefSharp.Tests
@@ -18,6 +21,40 @@ namespace CefSharp.Tests
                 Assert.Contains("u.value = 'user1';", output);
                 Assert.Contains(@"p.value = 'pa\'ss\\w';", output);
                 Assert.Contains("SetPreference profile.password_manager_enabled ok=True", run.Log);
+            }
+        }
+
+        [Fact]
+        public void UploadStartPostsTheFormAndOpensTheAnsweredAddress()
+        {
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            using (ProgramRun run = new ProgramRun())
+            {
+                string folder = Path.Combine(run.Dir, "server");
+                ProcessStartInfo info = new ProcessStartInfo("python3", "\"" + Path.Combine(ProgramRun.Root, "stubs", "adisspr_server.py") + "\" " + port + " \"" + folder + "\"");
+                info.UseShellExecute = false;
+                info.RedirectStandardOutput = true;
+                using (Process server = Process.Start(info))
+                {
+                    try
+                    {
+                        Assert.StartsWith("listening", server.StandardOutput.ReadLine());
+                        string form = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<Podani><Vec>Přiznání</Vec></Podani>\n";
+                        File.WriteAllText(Path.Combine(run.Dir, "form.xml"), form);
+                        File.WriteAllLines(run.Ini, new[] { "URL=", "AppAction=UPLOAD", "DataFilePath=" + Path.Combine(run.Dir, "form.xml") });
+                        run.Start(null, "http_proxy", "http://127.0.0.1:" + port, "XDG_CONFIG_HOME", folder);
+                        string output = run.WaitFor("[cef] loaded https://adisspr.mfcr.cz/pmd/epo/formulare?nacteni=1&podani=1");
+                        Assert.Equal(form, File.ReadAllText(Path.Combine(folder, "upload-1.xml")));
+                        Assert.Contains("jquery.min.js", output);
+                    }
+                    finally
+                    {
+                        server.Kill();
+                    }
+                }
             }
         }
     }
