@@ -100,7 +100,7 @@ namespace CefSharp.Tests
                 Assert.True(run.WaitForExit());
                 Assert.Contains("[keyboard] text /data/form.xml", run.Output);
                 Assert.Equal(new[] { "a=x", "b=y" }, File.ReadAllLines(Path.Combine(run.Dir, "FSXWebBrowserResult.txt")));
-                Assert.Equal(placement, File.ReadAllLines(Path.Combine(run.WindowIniFolder, "window.ini")));
+                Assert.Equal(placement, File.ReadAllLines(Path.Combine(run.LocalDataFolder, "window.ini")));
             }
         }
 

@@ -99,11 +99,11 @@ namespace CefSharp.Tests
         /// </summary>
         public ProgramRun Place(params string[] placement)
         {
-            File.WriteAllLines(Path.Combine(Directory.CreateDirectory(WindowIniFolder).FullName, "window.ini"), placement);
+            File.WriteAllLines(Path.Combine(Directory.CreateDirectory(LocalDataFolder).FullName, "window.ini"), placement);
             return this;
         }
 
-        public string WindowIniFolder
+        public string LocalDataFolder
         {
             get { return Path.Combine(Data, "VELRONIX software", "WebBrowser"); }
         }

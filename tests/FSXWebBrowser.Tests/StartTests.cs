@@ -57,5 +57,37 @@ namespace CefSharp.Tests
                 }
             }
         }
+    
+
+        [Theory]
+        [InlineData("", "https://example.org/login")]
+        [InlineData("https://example.org/explicit", "https://example.org/explicit")]
+        public void LoginOpensUrlLoginOnlyWhereUrlIsEmpty(string url, string opened)
+        {
+            using (ProgramRun run = new ProgramRun("URL=" + url, "AppAction=LOGIN", "URLLogin=https://example.org/login").Start())
+            {
+                Assert.Contains("[cef] navigate GET " + opened + System.Environment.NewLine, run.WaitFor("[cef] loaded"));
+            }
+        }
+
+        [Fact]
+        public void WithoutArgumentTheSettingsBesideTheExeAreReadAndKept()
+        {
+            string ini = Path.ChangeExtension(ProgramRun.Exe, ".ini");
+            File.WriteAllText(ini, "URL=https://example.org/beside\n");
+            try
+            {
+                using (ProgramRun run = new ProgramRun().Start(""))
+                {
+                    run.WaitFor("[cef] loaded https://example.org/beside");
+                    Assert.True(File.Exists(ini));
+                    Assert.Contains("Start version=1.0.0.0 url=https://example.org/beside", File.ReadAllText(Path.Combine(run.LocalDataFolder, "log.txt")));
+                }
+            }
+            finally
+            {
+                File.Delete(ini);
+            }
+        }
     }
 }
