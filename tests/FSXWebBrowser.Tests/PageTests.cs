@@ -130,18 +130,18 @@ namespace CefSharp.Tests
             {
                 run.WaitFor("[cef] loaded https://example.org/");
                 string window = ProgramRun.Xdotool("search --sync --name ^Toolbar");
-                string[] expected = { "Back", "Forward", "navigate GET https://example.org/", "Print", "SetZoomLevel 0.25", "SetZoomLevel 0", "SetZoomLevel 0.25", "SetZoomLevel 0", "Print", "ShowDevTools" };
+                string[] expected = { "Back", "Forward", "navigate GET https://example.org/", "Print", "SetZoomLevel 0.25", "SetZoomLevel 0", "SetZoomLevel 0.25", "SetZoomLevel 0.5", "SetZoomLevel 0.25", "SetZoomLevel 0", "Print", "ShowDevTools" };
                 foreach (int x in new[] { 17, 48, 79, 925, 960, 990 })
                 {
                     ProgramRun.Xdotool("mousemove --window " + window + " " + x + " 16 click 1");
                 }
                 ProgramRun.Xdotool("windowfocus --sync " + window);
-                ProgramRun.Xdotool("key ctrl+KP_Add ctrl+KP_0 ctrl+p ctrl+F12");
+                ProgramRun.Xdotool("key ctrl+KP_Add ctrl+KP_Add ctrl+KP_Subtract ctrl+KP_0 ctrl+p ctrl+F12");
                 string output = run.WaitFor("[cef] ShowDevTools");
                 int from = 0;
                 foreach (string line in expected)
                 {
-                    from = output.IndexOf("[cef] " + line, from);
+                    from = output.IndexOf("[cef] " + line + System.Environment.NewLine, from);
                     Assert.True(from >= 0, line + " missing or out of order in:\n" + output);
                 }
             }
