@@ -43,9 +43,9 @@ namespace CefSharp.Enums
 
 namespace CefSharp
 {
-    public enum CefRuntimeStyle { Default, Chrome, Alloy }
+    public enum CefRuntimeStyle { Default, Chrome }
 
-    public enum LogSeverity { Default, Verbose, Info, Warning, Error, Fatal, Disable }
+    public enum LogSeverity { Default, Info }
 
     public enum CefFocusSource { FocusSourceNavigation, FocusSourceSystem }
 
@@ -55,7 +55,7 @@ namespace CefSharp
 
     public enum WindowOpenDisposition
     {
-        Unknown, CurrentTab, SingletonTab, NewForegroundTab, NewBackgroundTab, NewPopup, NewWindow, SaveToDisk, OffTheRecord, IgnoreAction
+        CurrentTab, NewForegroundTab, NewBackgroundTab, NewPopup, NewWindow, SaveToDisk
     }
 
     public static class CefSharpSettings
@@ -156,7 +156,6 @@ namespace CefSharp
     {
         bool IsValid { get; }
         bool IsMain { get; }
-        string Url { get; }
         void ExecuteJavaScriptAsync(string code);
     }
 
@@ -192,7 +191,6 @@ namespace CefSharp
     {
         public bool Success { get; set; }
         public object Result { get; set; }
-        public string Message { get; set; }
     }
 
     public class DownloadItem
@@ -551,7 +549,6 @@ namespace CefSharp.WinForms
             }
             else
             {
-                response.Message = "no page";
                 Cef.Log("answered Success=False");
             }
             return Task.FromResult(response);

@@ -52,6 +52,7 @@ namespace CefSharp.Tests
             info.UseShellExecute = false;
             info.RedirectStandardInput = true;
             info.RedirectStandardOutput = true;
+            info.RedirectStandardError = true;
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             info.EnvironmentVariables["XDG_DATA_HOME"] = Data;
             info.EnvironmentVariables["TMPDIR"] = Path.Combine(Dir, "tmp");
@@ -61,7 +62,9 @@ namespace CefSharp.Tests
             }
             process = Process.Start(info);
             process.OutputDataReceived += (sender, e) => { lock (output) { output.AppendLine(e.Data); } };
+            process.ErrorDataReceived += (sender, e) => { lock (output) { output.AppendLine(e.Data); } };
             process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
             return this;
         }
 
@@ -90,7 +93,8 @@ namespace CefSharp.Tests
                     return Output;
                 }
             }
-            Assert.Fail("No '" + text + "' in:\n" + Output);
+            string log = Path.Combine(Dir, "log.txt");
+            Assert.Fail("No '" + text + "' in:\n" + Output + (File.Exists(log) ? "\nlog:\n" + File.ReadAllText(log) : "") + "\nexited=" + process.HasExited + " ini=" + File.Exists(Ini));
             return null;
         }
 
