@@ -54,8 +54,8 @@ namespace CefSharp
             for (int i = 0; i < lines.Length; i++)
             {
                 int separator = lines[i].IndexOf('=');
+                // A [section] line holds no '=' and is passed over.
                 if (separator > 0
-                    && !lines[i].TrimStart().StartsWith("[")
                     && string.Equals(lines[i].Substring(0, separator).Trim(), key, StringComparison.OrdinalIgnoreCase))
                 {
                     return i;

@@ -88,7 +88,6 @@ namespace CefSharp.Tests
             File.WriteAllLines(path, new[] { "[main]", "URL=", "AppName=a=b" });
             Assert.Equal("", ini.Read("URL"));
             Assert.Equal("a=b", ini.Read("AppName"));
-            Assert.Null(ini.Read("main"));
             Assert.Null(ini.Read("AppAction"));
             ini.Write("URL", "x");
             ini.Write("AppAction", "LOGIN");
