@@ -57,9 +57,9 @@ namespace CefSharp.Tests
         public string Url { get; private set; }
         public string Method { get; private set; }
 
-        public void LoadUrl(string url) { loaded.Add(url); }
-        public void Reload() { }
-        public void ExecuteJavaScriptAsync(string code) { }
+        void IWebBrowser.LoadUrl(string url) { loaded.Add(url); }
+        void IWebBrowser.Reload() { }
+        void IFrame.ExecuteJavaScriptAsync(string code) { }
 
         [Theory]
         [InlineData(true, "GET", "https://mojedatovaschranka.cz/portal/", "https://datovka.gov.cz/portal/")]
