@@ -43,7 +43,12 @@ namespace CefSharp.Tests
 
         public string Log
         {
-            get { return File.ReadAllText(Path.Combine(Dir, "log.txt")); }
+            get { return File.ReadAllText(LogPath); }
+        }
+
+        private string LogPath
+        {
+            get { return Path.Combine(Dir, "log.txt"); }
         }
 
         public ProgramRun Start(string arguments = null, params string[] environment)
@@ -61,8 +66,9 @@ namespace CefSharp.Tests
                 info.EnvironmentVariables[environment[i]] = environment[i + 1];
             }
             process = Process.Start(info);
-            process.OutputDataReceived += (sender, e) => { lock (output) { output.AppendLine(e.Data); } };
-            process.ErrorDataReceived += (sender, e) => { lock (output) { output.AppendLine(e.Data); } };
+            DataReceivedEventHandler collect = (sender, e) => { lock (output) { output.AppendLine(e.Data); } };
+            process.OutputDataReceived += collect;
+            process.ErrorDataReceived += collect;
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
             return this;
@@ -93,8 +99,7 @@ namespace CefSharp.Tests
                     return Output;
                 }
             }
-            string log = Path.Combine(Dir, "log.txt");
-            Assert.Fail("No '" + text + "' in:\n" + Output + (File.Exists(log) ? "\nlog:\n" + File.ReadAllText(log) : "") + "\nexited=" + process.HasExited + " ini=" + File.Exists(Ini));
+            Assert.Fail("No '" + text + "' in:\n" + Output + (File.Exists(LogPath) ? "\nlog:\n" + Log : "") + "\nexited=" + process.HasExited + " ini=" + File.Exists(Ini));
             return null;
         }
 

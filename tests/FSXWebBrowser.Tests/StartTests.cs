@@ -57,7 +57,6 @@ namespace CefSharp.Tests
                 }
             }
         }
-    
 
         [Theory]
         [InlineData("", "https://example.org/login")]
