@@ -407,8 +407,8 @@ namespace CefSharp
 
 
             browser.Dock = DockStyle.Fill;
-            // The screen offset is taken here before the form is shown and is taken again in
-            // Form1_Load. Script coordinates are only correct relative to the later value.
+            // The screen offset is taken here before the form is shown, again in Form1_Load, and
+            // again before each click, where script coordinates are added to it.
             browserLocation = browser.PointToScreen(Point.Empty);
 
 
@@ -800,8 +800,12 @@ namespace CefSharp
                     int getXpos = int.Parse(responseArray[0]);
                     int getYpos = int.Parse(responseArray[1]);
 
-                    getXpos = getXpos + browserLocation.X;
-                    getYpos = getYpos + browserLocation.Y;
+                    // The page answers in CSS pixels, which each zoom level scales by 1.2; the
+                    // screen offset is taken now, as the window may have moved since it loaded.
+                    double zoomFactor = Math.Pow(1.2, zoomLevel);
+                    browserLocation = browser.PointToScreen(Point.Empty);
+                    getXpos = (int)Math.Round(getXpos * zoomFactor) + browserLocation.X;
+                    getYpos = (int)Math.Round(getYpos * zoomFactor) + browserLocation.Y;
 
                     Console.WriteLine(getXpos);
                     Console.WriteLine(getYpos);
@@ -922,8 +926,11 @@ namespace CefSharp
             {
                 AppLog.Write("FormClosing reason=" + e.CloseReason);
                 IniFile iniFile = new IniFile(AppPaths.WindowIniPath);
-                iniFile.Write("WindowLocationX", Location.X.ToString());
-                iniFile.Write("WindowLocationY", Location.Y.ToString());
+                // A minimized window sits off-screen, so its normal-state position is taken from
+                // RestoreBounds, as its size is below.
+                Point location = this.WindowState == FormWindowState.Minimized ? RestoreBounds.Location : Location;
+                iniFile.Write("WindowLocationX", location.X.ToString());
+                iniFile.Write("WindowLocationY", location.Y.ToString());
 
                 if (this.WindowState == FormWindowState.Maximized)
                 {
@@ -996,8 +1003,8 @@ namespace CefSharp
                 }
 
 
-                // The screen offset is taken again once the form is placed. Script coordinates
-                // depend on it, and it is not updated later when the window moves.
+                // The screen offset is taken again once the form is placed; the clicks take it
+                // again, as the window may move later.
                 browserLocation = browser.PointToScreen(Point.Empty);
             }
             catch (Exception ex)
@@ -1050,12 +1057,15 @@ namespace CefSharp
                 try
                 {
                     // If the position lookup fails, the empty array makes the index throw. The
-                    // empty catch then skips only the click and typing steps, and the flow
-                    // continues.
+                    // catch passes that on, so nothing is confirmed, validated or written for a
+                    // file that was never loaded.
                     int[] getPos = await WebSKOpenFileInput();
 
-                    int getXpos = getPos[0] + browserLocation.X;
-                    int getYpos = getPos[1] + browserLocation.Y;
+                    // CSS pixels scaled by the zoom, added to the screen offset taken now.
+                    double zoomFactor = Math.Pow(1.2, zoomLevel);
+                    browserLocation = browser.PointToScreen(Point.Empty);
+                    int getXpos = (int)Math.Round(getPos[0] * zoomFactor) + browserLocation.X;
+                    int getYpos = (int)Math.Round(getPos[1] * zoomFactor) + browserLocation.Y;
 
                     Console.WriteLine(getXpos);
                     Console.WriteLine(getYpos);
@@ -1070,7 +1080,7 @@ namespace CefSharp
                     sim.Keyboard.TextEntry(DataFilePath);
                     sim.Keyboard.KeyPress(VirtualKeyCode.RETURN);
                 }
-                catch (Exception) { }
+                catch (Exception) { throw; }
 
 
 
@@ -1193,9 +1203,9 @@ namespace CefSharp
                 string version = (ApplicationDeployment.IsNetworkDeployed ? ApplicationDeployment.CurrentDeployment.CurrentVersion.ToString() : System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString());
 
                 StackTrace trace = new StackTrace(ex, true);
-                // The last frame is the deepest one, where the exception was thrown. Without a PDB
+                // The first frame is the deepest one, where the exception was thrown. Without a PDB
                 // the file name is null, GetFileName throws, and only the message is returned.
-                StackFrame frame = trace.GetFrame(trace.FrameCount - 1);
+                StackFrame frame = trace.GetFrame(0);
 
                 int lineNumber = frame.GetFileLineNumber();
 

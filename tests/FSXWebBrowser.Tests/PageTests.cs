@@ -108,16 +108,25 @@ namespace CefSharp.Tests
         public void FormPageUploadClicksTheButtonThenTypesThePath()
         {
             const string FormPage = "https://adisspr.mfcr.cz/pmd/epo/formulare?nacteni=1";
-            using (ProgramRun run = new ProgramRun("URL=" + FormPage, "AppAction=UPLOAD", "DataFilePath=/data/form.xml").Start())
+            using (ProgramRun run = new ProgramRun("URL=" + FormPage, "AppAction=UPLOAD", "DataFilePath=/data/form.xml", "AppName=Upload")
+                .Place("WindowLocationX=0", "WindowLocationY=0", "WindowSizeX=1020", "WindowSizeY=600").Start())
             {
-                // The start load and a second load of the form page, answered 100,200 and 0,0: the
-                // clicks differ by the answer, the browser's screen offset being the same.
-                run.Send("answer 100,200", "answer 0,0", "navigate " + FormPage);
-                string output = run.WaitFor("[keyboard] key RETURN", 40);
+                // The start load answered 0,0; then the window moves by 60,40, zooms in a step
+                // (x1.2^0.25) and the page loads again, answered 100,200: the second click lies
+                // that much further, the answer scaled by the zoom.
+                run.Send("answer 0,0");
+                run.WaitFor("[keyboard] key RETURN", 40);
+                string window = ProgramRun.Xdotool("search --sync --name ^Upload");
+                ProgramRun.Xdotool("windowmove --sync " + window + " 60 40");
+                ProgramRun.Xdotool("windowfocus --sync " + window);
+                ProgramRun.Xdotool("key ctrl+KP_Add");
+                run.WaitFor("[cef] SetZoomLevel 0.25");
+                run.Send("answer 100,200", "navigate " + FormPage + "&podani=2");
+                string output = run.WaitFor("[cef] loaded " + FormPage + "&podani=2");
                 int[][] clicks = Regex.Matches(output, @"\[user32\] SetCursorPos (\d+),(\d+)").Cast<Match>()
                     .Select(m => new[] { int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value) }).ToArray();
                 Assert.Equal(2, clicks.Length);
-                Assert.Equal(new[] { 100, 200 }, new[] { clicks[0][0] - clicks[1][0], clicks[0][1] - clicks[1][1] });
+                Assert.Equal(new[] { 60 + 105, 40 + 209 }, new[] { clicks[1][0] - clicks[0][0], clicks[1][1] - clicks[0][1] });
                 Assert.Contains("[user32] mouse_event flags=0x04", output);
                 Assert.Contains("[keyboard] text /data/form.xml" + System.Environment.NewLine + "[keyboard] key RETURN", output);
             }
