@@ -800,12 +800,9 @@ namespace CefSharp
                     int getXpos = int.Parse(responseArray[0]);
                     int getYpos = int.Parse(responseArray[1]);
 
-                    // The page answers in CSS pixels, which each zoom level scales by 1.2; the
-                    // screen offset is taken now, as the window may have moved since it loaded.
-                    double zoomFactor = Math.Pow(1.2, zoomLevel);
-                    browserLocation = browser.PointToScreen(Point.Empty);
-                    getXpos = (int)Math.Round(getXpos * zoomFactor) + browserLocation.X;
-                    getYpos = (int)Math.Round(getYpos * zoomFactor) + browserLocation.Y;
+                    Point click = PageToScreen(getXpos, getYpos);
+                    getXpos = click.X;
+                    getYpos = click.Y;
 
                     Console.WriteLine(getXpos);
                     Console.WriteLine(getYpos);
@@ -910,6 +907,15 @@ namespace CefSharp
         public static extern void mouse_event(int dwFlags, int dx, int dy, int cButtons, int dwExtraInfo);
         public const int MOUSEEVENTF_LEFTDOWN = 0x02;  //left button down
         public const int MOUSEEVENTF_LEFTUP = 0x04;    //left button up
+
+        // The page answers in CSS pixels, which each zoom level scales by 1.2; the screen offset is
+        // taken now, as the window may have moved since the page loaded.
+        private Point PageToScreen(int x, int y)
+        {
+            double zoomFactor = Math.Pow(1.2, zoomLevel);
+            browserLocation = browser.PointToScreen(Point.Empty);
+            return new Point((int)Math.Round(x * zoomFactor) + browserLocation.X, (int)Math.Round(y * zoomFactor) + browserLocation.Y);
+        }
 
         public static void LeftMouseClick(int xpos, int ypos)
         {
@@ -1061,11 +1067,9 @@ namespace CefSharp
                     // file that was never loaded.
                     int[] getPos = await WebSKOpenFileInput();
 
-                    // CSS pixels scaled by the zoom, added to the screen offset taken now.
-                    double zoomFactor = Math.Pow(1.2, zoomLevel);
-                    browserLocation = browser.PointToScreen(Point.Empty);
-                    int getXpos = (int)Math.Round(getPos[0] * zoomFactor) + browserLocation.X;
-                    int getYpos = (int)Math.Round(getPos[1] * zoomFactor) + browserLocation.Y;
+                    Point click = PageToScreen(getPos[0], getPos[1]);
+                    int getXpos = click.X;
+                    int getYpos = click.Y;
 
                     Console.WriteLine(getXpos);
                     Console.WriteLine(getYpos);
