@@ -160,7 +160,7 @@ namespace CefSharp
             }
             catch (Exception ex)
             {
-                // soubor mùže být pouze ke ctení nebo mimo adresar aplikace
+                // soubor může být pouze ke ctení nebo mimo adresar aplikace
                 AppLog.Write("Smazání ini " + path + " - " + ex.Message);
                 // If File.Delete fails, every key except URLLogin is overwritten with a
                 // placeholder, so a later run never reads real credentials from this file.
@@ -364,8 +364,8 @@ namespace CefSharp
             settings.AcceptLanguageList = "cs-CZ,cs;q=0.9,en-US;q=0.8";
             settings.LogSeverity = LogSeverity.Info;
             settings.LogFile = AppLog.CefLogFile;
-            // Jinak jde CEF proces "opravit" na vyšší oprávnìní, aby toho UAC shredool nevyuil
-            // -> rootcache se nastaví na profil. Zakázáním pøestane
+            // Jinak jde CEF proces "opravit" na vyšší oprávnění, aby toho UAC shredool nevyužil
+            // -> rootcache se nastaví na profil. Zakázáním přestane
             settings.CefCommandLineArgs.Add("disable-features", "OptimizationGuideOnDeviceModel,CalculateNativeWinOcclusion,ThirdPartyCookiePhaseout,TrackingProtection3pcd,ThirdPartyStoragePartitioning,PasswordManager,PasswordManagerOnboarding,PasswordCheck,AutoDeElevate");
             // This argument, together with AutoDeElevate in disable-features, keeps the CEF
             // process from being restarted at a different privilege level. Otherwise the root
@@ -430,20 +430,20 @@ namespace CefSharp
                 // Aborted loads happen on normal redirects and are not logged, so that the log is
                 // not flooded.
                 if (args.ErrorCode == CefErrorCode.Aborted) {
-                    return; // bìžné pøesmìrování/ve stínu
+                    return; // běžné přesměrování/ve stínu
                 }
                 AppLog.Write("LoadError " + args.ErrorCode + " " + args.FailedUrl + " " + args.ErrorText);
             };
 
-            // Auto-vyplnìní + odeslání ISDS formuláøe v MAIN FRAMU po naètení strank
-            // (IDPLogin je rámcový formuláø; reg/ats se podaøí u aplikace kliknout na Ok)
+            // Auto-vyplnění + odeslání ISDS formuláře v MAIN FRAMU po načtení strank
+            // (IDPLogin je rámcový formulář; reg/ats se podaří u aplikace kliknout na Ok)
             browser.FrameLoadStart += (object sender, FrameLoadStartEventArgs args) =>
             {
                 try
                 {
                     // CurrentURL is taken from every frame, subframes included, so the address box
                     // can briefly show an iframe's address.
-                    CurrentURL = args.Url; // i pro recirkulaèní (subframe/iframe) pøesmìrování
+                    CurrentURL = args.Url; // i pro recirkulační (subframe/iframe) přesměrování
                     AppLog.Write("FrameLoadStart main=" + (args.Frame != null && args.Frame.IsValid && args.Frame.IsMain) + " " + args.Url);
                 }
                 catch (Exception ex) { AppLog.Write("FrameLoadStart - " + ex); }
@@ -540,7 +540,7 @@ namespace CefSharp
                         browser.ExecuteScriptAsync("document.getElementById('inpJmenoUzivatele').value = '" + EscapeJs(EETName) + "'; ");
                         browser.ExecuteScriptAsync("document.getElementById('formLogin\\:lognTab\\:hesloUzivatele').value = '" + EscapeJs(EETPassword) + "'; ");
                     }
-                    else if (args.Url.IndexOf("mfcr.cz", StringComparison.OrdinalIgnoreCase) >= 0) // jQuery jen na stránky MFÈR
+                    else if (args.Url.IndexOf("mfcr.cz", StringComparison.OrdinalIgnoreCase) >= 0) // jQuery jen na stránky MFČR
                     {
                         LoadJQuery();
                     }
@@ -575,7 +575,7 @@ namespace CefSharp
             catch (Exception e) { AppLog.Write("Env - " + e); }
         }
 
-        // Escape retìzce pro JS v jednoduchých apostrofech (ISDS credentials)
+        // Escape retězce pro JS v jednoduchých apostrofech (ISDS credentials)
         private static string EscapeJs(string value)
         {
             // Null and empty both become an empty string, so an empty JS literal is injected.
