@@ -613,7 +613,7 @@ namespace CefSharp
         {
             // CurrentURL is written from CEF callbacks and is polled here every 500 ms on the UI
             // thread, which avoids cross-thread updates of the control.
-            if (CurrentURL != TbUrl.Text.ToString())
+            if (CurrentURL != TbUrl.Text)
             {
                 TbUrl.Text = CurrentURL;
             }
@@ -757,7 +757,7 @@ namespace CefSharp
 
                 // Success means the script ran. The result is "JQuery" only if jQuery is already
                 // present, so the timer keeps polling every 3 s until it is.
-                if (check.Success && check.Success == true && check.Result != null && check.Result.ToString() == "JQuery")
+                if (check.Success && check.Result != null && check.Result.ToString() == "JQuery")
                 {
                     timerCheckJQuery.Stop();
 
@@ -940,11 +940,11 @@ namespace CefSharp
 
                 if (this.WindowState == FormWindowState.Maximized)
                 {
-                    iniFile.Write("WindowFullscreen", Convert.ToString("true"));
+                    iniFile.Write("WindowFullscreen", "true");
                 }
                 else
                 {
-                    iniFile.Write("WindowFullscreen", Convert.ToString("false"));
+                    iniFile.Write("WindowFullscreen", "false");
                     if (this.WindowState == FormWindowState.Normal)
                     {
                         iniFile.Write("WindowSizeX", Size.Width.ToString());
