@@ -652,7 +652,7 @@ namespace CefSharp
 
         }
 
-        private void BtnLoadJQuery_Click(object sender, EventArgs e)
+        private void BtnUpload_Click(object sender, EventArgs e)
         {
 
 
@@ -1208,7 +1208,7 @@ namespace CefSharp
 
                 StackTrace trace = new StackTrace(ex, true);
                 // The first frame is the deepest one, where the exception was thrown. Without a PDB
-                // the file name is null, GetFileName throws, and only the message is returned.
+                // the file name is null, ToString on it throws, and only the message is returned.
                 StackFrame frame = trace.GetFrame(0);
 
                 int lineNumber = frame.GetFileLineNumber();
@@ -1340,7 +1340,7 @@ namespace CefSharp
             this.BtnUpload.TabIndex = 2;
             this.BtnUpload.Text = "Spustit automatické načtení souboru";
             this.BtnUpload.UseVisualStyleBackColor = false;
-            this.BtnUpload.Click += new EventHandler(this.BtnLoadJQuery_Click);
+            this.BtnUpload.Click += new EventHandler(this.BtnUpload_Click);
             // 
             // uiBox
             // 
